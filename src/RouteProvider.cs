@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Routing;
 using Nop.Core;
 using Nop.Services.Cms;
 using Nop.Web.Framework.Mvc.Routing;
-using Nop.Web.Infrastructure;
 using Nop.Web.Areas.Admin.Models.Common;
 using Nop.Services.Events;
 using Nop.Services.Configuration;

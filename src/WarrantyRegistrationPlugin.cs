@@ -45,7 +45,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
         }
         public override string GetConfigurationPageUrl()
         {
-            return $"{_webHelper.GetStoreLocation()}Admin/WarrantyRegistration/Configure";
+            return $"{_webHelper.GetStoreLocation()}Admin/WarrantyRegistrationAdmin/Configure";
         }
 
 
@@ -60,7 +60,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
         {
             var _widgetZones = new List<string>
             {
-                AdminWidgetZones.ProductDetailsBlock,
+                AdminWidgetZones.OrderDetailsBlock,
                 AdminWidgetZones.CustomerDetailsBlock
              };
             if (_warrantyRegistrationSettings.Enabled)
@@ -87,7 +87,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
             if (string.IsNullOrWhiteSpace(widgetZone))
                 return typeof(WarrantyRegistrationViewComponent);
 
-            if (widgetZone.Equals(AdminWidgetZones.ProductDetailsBlock, StringComparison.InvariantCultureIgnoreCase) || widgetZone.Equals(AdminWidgetZones.CustomerDetailsBlock, StringComparison.InvariantCultureIgnoreCase))
+            if (widgetZone.Equals(AdminWidgetZones.OrderDetailsBlock, StringComparison.InvariantCultureIgnoreCase) || widgetZone.Equals(AdminWidgetZones.CustomerDetailsBlock, StringComparison.InvariantCultureIgnoreCase))
             {
                 return typeof(WarrantyRegistrationAdminViewComponent);
             }

@@ -15,7 +15,6 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
   using Nop.Services.Customers;
   using Nop.Core.Domain.Common;
   using Nop.Core.Domain.Customers;
-  using Nop.Core.Domain.Seo;
   using Nop.Core.Domain.Stores;
   using Nop.Data;
   using Nop.Services.Common;
@@ -87,7 +86,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
       }
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyModelAsync(null);
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("/Views/Register.cshtml");
+      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("Register.cshtml");
       return View(thmsPath, model);
     }
 
@@ -217,7 +216,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
           }
         }
 
-        var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("/Views/RegisterSucessful.cshtml");
+        var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("RegisterSucessful.cshtml");
         return View(thmsPath);
       }
       else
@@ -235,7 +234,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
 
         //if we got this far, something failed; redisplay form
         model = await _warrantyRegistrationModelFactory.PrepareWarrantyModelAsync(model);
-        return View(await ResolveViewPathHelper.GetThemesPathAsync("/Views/Register.cshtml"), model);
+        return View(await ResolveViewPathHelper.GetThemesPathAsync("Register.cshtml"), model);
       }
     }
 
@@ -247,7 +246,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
         return Challenge();
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyListModelAsync();
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("/Views/CustomerWarranties.cshtml");
+      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("CustomerWarranties.cshtml");
       return View(thmsPath, model);
     }
 
@@ -260,7 +259,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
         return Challenge();
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyDetailsAsync(warrantyRequest);
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("/Views/WarrantyDetails.cshtml");
+      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("WarrantyDetails.cshtml");
       return View(thmsPath, model);
     }
   }

@@ -18,7 +18,6 @@ using Nop.Services.Directory;
 using Nop.Core.Domain.Catalog;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Domain;
 using Microsoft.AspNetCore.Http.Features;
-using Nop.Core.Domain.Media;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using System;
 using System.Threading.Tasks;

@@ -60,7 +60,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Infrastructure
             var configNode = new AdminMenuItem
             {
                 Title = await _localizationService.GetResourceAsync("Admin.Common.Configuration"),
-                Url = "Admin/WarrantyRequestConfigure/Configure",
+                Url = "Admin/WarrantyRegistrationAdmin/Configure",
                 Visible = true,
                 SystemName = "Configuration",
                 IconClass = "fa-solid fa-cog"
@@ -71,7 +71,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Infrastructure
             var announcementsNode = new AdminMenuItem
             {
                 Title = await _localizationService.GetResourceAsync("Admin.Warranty.Requests"),
-                Url = "Admin/WarrantyRequest/List",
+                Url = "Admin/WarrantyRegistrationAdmin/List",
                 Visible = true,
                 SystemName = "WarrantyRequests",
                 IconClass = "fa-solid fa-cog"

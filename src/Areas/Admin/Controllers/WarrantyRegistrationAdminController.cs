@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Factories.Areas.Admin.Models;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Services;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Models;
+using MelveVo.Plugin.Misc.WarrantyRegistration.Framework;
 using Microsoft.AspNetCore.Mvc;
 using Nop.Services.Catalog;
 using Nop.Services.Messages;
@@ -10,12 +11,12 @@ using Nop.Services.Localization;
 using Nop.Services.Security;
 using Nop.Web.Framework.Mvc;
 using Nop.Web.Framework.Mvc.Filters;
-using Nop.Services.Logging;
 using Nop.Core;
-using Nop.Core.Domain.Logging;
 using Nop.Web.Areas.Admin.Controllers;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Logger;
 using Nop.Web.Framework.Controllers;
+using Nop.Services.Configuration;
+using Nop.Web.Areas.Admin.Infrastructure.Mapper.Extensions;
 
 
 namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
@@ -32,6 +33,10 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
         private readonly ILocalizationService _localizationService;
         private readonly INotificationService _notificationService;
         private readonly WarrantyRegistrationSettings _warrantyRegistrationSettings;
+        private readonly ISettingService _settingService;
+        private readonly IStoreContext _storeContext;
+        private readonly ILanguageService _languageService;
+        private readonly IWebHelper _webHelper;
         private readonly TestDataPlugin _testDataPlugin;
         private bool _showDebugInfo;
 
@@ -51,8 +56,11 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
             IProductService productService, 
             ILocalizationService localizationService, 
             INotificationService notificationService,
-            WarrantyRegistrationSettings warrantyRegistrationSettings
-
+            WarrantyRegistrationSettings warrantyRegistrationSettings,
+            ISettingService settingService,
+            IStoreContext storeContext,
+            ILanguageService languageService,
+            IWebHelper webHelper
             )
         {
             _warrantyRequestAdminModelFactory = warrantyRequestAdminModelFactory;
@@ -61,6 +69,10 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
             _localizationService = localizationService;
             _notificationService = notificationService;
             _warrantyRegistrationSettings = warrantyRegistrationSettings;
+            _settingService = settingService;
+            _storeContext = storeContext;
+            _languageService = languageService;
+            _webHelper = webHelper;
             _testDataPlugin = new();
 
 
@@ -98,6 +110,59 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
         #endregion
 
         #region Methods       
+        public async Task<IActionResult> Configure()
+        {
+            var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
+            var settings = await _settingService.LoadSettingAsync<WarrantyRegistrationSettings>(storeScope);
+
+            var model = settings.ToSettingsModel<ConfigureModel>();
+            model.ActiveStoreScopeConfiguration = storeScope;
+            model.StoreUrl = _webHelper.GetStoreLocation();
+            model.LicenseStatus = await _testDataPlugin.GetLicenseStatusAsync();
+            foreach (var language in await _languageService.GetAllLanguagesAsync())
+            {
+                model.Locales.Add(new ConfigureModel.ConfigureLocalizedModel
+                {
+                    LanguageId = language.Id,
+                    Description = await _localizationService.GetLocalizedSettingAsync(settings, x => x.Description, language.Id, storeScope, false)
+                });
+            }
+
+            if (storeScope > 0)
+            {
+                model.Enabled_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.Enabled, storeScope);
+                model.IncludeInTopMenu_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.IncludeInTopMenu, storeScope);
+                model.IncludeInFooterColumn1_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.IncludeInFooterColumn1, storeScope);
+                model.IncludeInFooterColumn2_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.IncludeInFooterColumn2, storeScope);
+                model.IncludeInFooterColumn3_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.IncludeInFooterColumn3, storeScope);
+                model.Description_OverrideForStore = await _settingService.SettingExistsAsync(settings, x => x.Description, storeScope);
+            }
+
+            return View(GetViewPath("Configure"), model);
+        }
+
+        [HttpPost]
+        public async Task<IActionResult> Configure(ConfigureModel model)
+        {
+            var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
+            var settings = model.ToSettings(await _settingService.LoadSettingAsync<WarrantyRegistrationSettings>(storeScope));
+
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.Enabled, model.Enabled_OverrideForStore, storeScope);
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.IncludeInTopMenu, model.IncludeInTopMenu_OverrideForStore, storeScope);
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.IncludeInFooterColumn1, model.IncludeInFooterColumn1_OverrideForStore, storeScope);
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.IncludeInFooterColumn2, model.IncludeInFooterColumn2_OverrideForStore, storeScope);
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.IncludeInFooterColumn3, model.IncludeInFooterColumn3_OverrideForStore, storeScope);
+            await _settingService.SaveSettingOverridablePerStoreAsync(settings, x => x.Description, model.Description_OverrideForStore, storeScope);
+            await _settingService.SaveSettingAsync(settings, x => x.SerialNumber);
+            await _settingService.SaveSettingAsync(settings, x => x.showDebugInfo);
+            foreach (var locale in model.Locales)
+                await _localizationService.SaveLocalizedSettingAsync(settings, x => x.Description, locale.LanguageId, locale.Description, storeScope);
+
+            _notificationService.SuccessNotification(await _localizationService.GetResourceAsync("Admin.Plugins.Saved"));
+
+            return RedirectToAction("Configure");
+        }
+
         [CheckPermission(StandardPermission.Orders.ORDERS_CREATE_EDIT_DELETE)]
         public async Task<IActionResult> List()
         {
