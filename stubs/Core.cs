@@ -41,8 +41,6 @@ namespace Nop.Core
 
     public interface IPagedList<T> : IList<T>
     {
-        int PageIndex { get; }
-        int PageSize { get; }
         int TotalCount { get; }
     }
 
@@ -51,14 +49,10 @@ namespace Nop.Core
         /// <summary>Takes page <paramref name="pageIndex"/> of the source; works on linq2db and in-memory queries alike</summary>
         public PagedList(IQueryable<T> source, int pageIndex, int pageSize)
         {
-            PageIndex = pageIndex;
-            PageSize = Math.Max(pageSize, 1);
             TotalCount = source.Count();
-            AddRange(source.Skip(pageIndex * PageSize).Take(PageSize).ToList());
+            AddRange(source.Skip(pageIndex * pageSize).Take(pageSize).ToList());
         }
 
-        public int PageIndex { get; }
-        public int PageSize { get; }
         public int TotalCount { get; }
     }
 

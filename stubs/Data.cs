@@ -133,8 +133,7 @@ namespace Nop.Data.Migrations
     public enum MigrationProcessType
     {
         NoMatter,
-        Installation,
-        Update
+        Installation
     }
 
     /// <summary>A FluentMigrator migration whose version is the ticks of its date</summary>

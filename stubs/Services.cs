@@ -112,7 +112,6 @@ namespace Nop.Services.Cms
     {
         Task<IList<string>> GetWidgetZonesAsync();
         Type GetWidgetViewComponent(string widgetZone);
-        bool HideInWidgetList { get; }
     }
 }
 

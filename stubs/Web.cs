@@ -150,8 +150,6 @@ namespace Nop.Web.Areas.Admin.Models.Common
 
     public enum SystemWarningLevel
     {
-        Pass,
-        Warning,
         CopyrightRemovalKey
     }
 
