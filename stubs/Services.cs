@@ -188,7 +188,7 @@ namespace Nop.Services.Configuration
 
         public Task SaveSettingAsync<T, TPropType>(T settings, Expression<Func<T, TPropType>> keySelector, int storeId = 0) where T : ISettings, new()
         {
-            Set(Key(typeof(T), ((MemberExpression)keySelector.Body).Member.Name), keySelector.Compile()(settings), typeof(TPropType), storeId);
+            Set(Key(typeof(T), keySelector.MemberName()), keySelector.Compile()(settings), typeof(TPropType), storeId);
             return Task.CompletedTask;
         }
 
@@ -197,14 +197,14 @@ namespace Nop.Services.Configuration
             if (overrideForStore || storeId == 0)
                 return SaveSettingAsync(settings, keySelector, storeId);
 
-            var key = Key(typeof(T), ((MemberExpression)keySelector.Body).Member.Name);
+            var key = Key(typeof(T), keySelector.MemberName());
             lock (Settings)
                 Settings.RemoveAll(s => s.Name == key && s.StoreId == storeId);
             return Task.CompletedTask;
         }
 
         public Task<bool> SettingExistsAsync<T, TPropType>(T settings, Expression<Func<T, TPropType>> keySelector, int storeId = 0) where T : ISettings, new() =>
-            Task.FromResult(Find(Key(typeof(T), ((MemberExpression)keySelector.Body).Member.Name), storeId) != null);
+            Task.FromResult(Find(Key(typeof(T), keySelector.MemberName()), storeId) != null);
 
         public Task DeleteSettingAsync<T>() where T : ISettings, new()
         {
@@ -236,9 +236,12 @@ namespace Nop.Services.Localization
     {
         private List<LocaleStringResource> Resources => data.Table<LocaleStringResource>();
 
-        private string Localized(string group, LambdaExpression keySelector, int entityId, int languageId) =>
-            data.Table<LocalizedProperty>().FirstOrDefault(p => p.LocaleKeyGroup == group && p.LocaleKey == ((MemberExpression)keySelector.Body).Member.Name
+        private string Localized(string group, LambdaExpression keySelector, int entityId, int languageId)
+        {
+            var key = keySelector.MemberName();
+            return data.Table<LocalizedProperty>().FirstOrDefault(p => p.LocaleKeyGroup == group && p.LocaleKey == key
                 && p.EntityId == entityId && p.LanguageId == languageId)?.LocaleValue;
+        }
 
         public async Task<string> GetResourceAsync(string resourceKey)
         {
@@ -275,7 +278,7 @@ namespace Nop.Services.Localization
         public Task SaveLocalizedSettingAsync<TSettings>(TSettings settings, Expression<Func<TSettings, string>> keySelector, int languageId, string value, int storeId = 0) where TSettings : ISettings
         {
             var properties = data.Table<LocalizedProperty>();
-            var key = ((MemberExpression)keySelector.Body).Member.Name;
+            var key = keySelector.MemberName();
             lock (properties)
             {
                 properties.RemoveAll(p => p.LocaleKeyGroup == typeof(TSettings).Name && p.LocaleKey == key && p.EntityId == storeId && p.LanguageId == languageId);
@@ -441,6 +444,12 @@ namespace Nop.Services.Helpers
 
 namespace Nop.Services
 {
+    public static class ExpressionExtensions
+    {
+        /// <summary>The name of the property a selector such as x => x.Name reads</summary>
+        public static string MemberName(this LambdaExpression selector) => ((MemberExpression)selector.Body).Member.Name;
+    }
+
     /// <summary>The host's contexts and data services over the in-memory store; users' time zone is UTC</summary>
     public class NopServices(MemoryDataStore data, IHttpContextAccessor httpContextAccessor) : IStoreContext, IWorkContext, IWebHelper,
         IStoreService, ILanguageService, ICustomerService, IAddressService, IProductService, IOrderService, ICountryService,
