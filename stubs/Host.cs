@@ -238,14 +238,14 @@ namespace Nop.Web.Areas.Admin.Controllers
         public async Task<IActionResult> Install(string systemName)
         {
             await plugins.First(p => p.SystemName == systemName).InstallAsync(HttpContext.RequestServices);
-            return RedirectToAction("Index");
+            return LocalRedirect("/Admin");
         }
 
         [HttpPost]
         public async Task<IActionResult> Uninstall(string systemName)
         {
             await plugins.First(p => p.SystemName == systemName).UninstallAsync(HttpContext.RequestServices);
-            return RedirectToAction("Index");
+            return LocalRedirect("/Admin");
         }
 
         public IActionResult Customer(int id) => Details(AdminWidgetZones.CustomerDetailsBlock, $"Customer #{id}", id);

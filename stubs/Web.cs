@@ -20,6 +20,7 @@ using Nop.Services.Security;
 using Nop.Web.Framework.Controllers;
 using Nop.Web.Framework.Models;
 using Nop.Web.Framework.Mvc.Filters;
+using Nop.Web.Framework.Mvc.ModelBinding;
 using Nop.Web.Models.Customer;
 
 namespace Nop.Web.Controllers
@@ -31,14 +32,22 @@ namespace Nop.Web.Models.Common
 {
     public record AddressModel : BaseNopEntityModel
     {
+        [NopResourceDisplayName("Address.Fields.FirstName")]
         public string FirstName { get; set; }
+        [NopResourceDisplayName("Address.Fields.LastName")]
         public string LastName { get; set; }
+        [NopResourceDisplayName("Address.Fields.Email")]
         public string Email { get; set; }
+        [NopResourceDisplayName("Address.Fields.Country")]
         public int? CountryId { get; set; }
         public int? StateProvinceId { get; set; }
+        [NopResourceDisplayName("Address.Fields.City")]
         public string City { get; set; }
+        [NopResourceDisplayName("Address.Fields.Address1")]
         public string Address1 { get; set; }
+        [NopResourceDisplayName("Address.Fields.ZipPostalCode")]
         public string ZipPostalCode { get; set; }
+        [NopResourceDisplayName("Address.Fields.PhoneNumber")]
         public string PhoneNumber { get; set; }
         public IList<SelectListItem> AvailableCountries { get; set; } = new List<SelectListItem>();
         public IList<AddressAttribute> CustomAddressAttributes { get; set; } = new List<AddressAttribute>();

@@ -19,6 +19,7 @@ public class AdminTests
         await InsertAsync(new WarrantyRequest { StoreId = 2, PurchasedOnUtc = new DateTime(2020, 3, 1) });
         var middle = await InsertAsync(new WarrantyRequest { StoreId = 2, PurchasedOnUtc = new DateTime(2020, 3, 10) });
         var last = await InsertAsync(new WarrantyRequest { StoreId = 2, PurchasedOnUtc = new DateTime(2020, 3, 20, 18, 0, 0) });
+        await InsertAsync(new WarrantyRequest { StoreId = 2, PurchasedOnUtc = new DateTime(2020, 3, 21) });
         await InsertAsync(new WarrantyRequest { StoreId = 1, PurchasedOnUtc = new DateTime(2020, 3, 10) });
         var admin = await ClientAsync("admin@example.com");
 

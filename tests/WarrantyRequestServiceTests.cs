@@ -51,7 +51,7 @@ public class WarrantyRequestServiceTests
         Assert.Equal(new[] { third.Id, second.Id, first.Id }, await Search());
         Assert.Equal(new[] { third.Id, second.Id }, await Search(storeId: 2));
         Assert.Equal(new[] { second.Id }, await Search(orderId: 77));
-        Assert.Equal(new[] { third.Id, second.Id }, await Search(from: new DateTime(2024, 5, 5), to: new DateTime(2024, 5, 10)));
+        Assert.Equal(new[] { second.Id }, await Search(from: new DateTime(2024, 5, 5), to: new DateTime(2024, 5, 10)));
         Assert.Equal(new[] { first.Id }, await Search(to: new DateTime(2024, 5, 4)));
         Assert.Equal(new[] { first.Id }, await Search(pageIndex: 1, pageSize: 2));
     }

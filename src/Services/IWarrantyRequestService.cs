@@ -22,7 +22,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Services
         /// Search warranty requests; 0 or null means any
         /// </summary>
         /// <param name="createdFromUtc">Purchased on or after (UTC)</param>
-        /// <param name="createdToUtc">Purchased on or before (UTC)</param>
+        /// <param name="createdToUtc">Purchased before (UTC)</param>
         Task<IPagedList<WarrantyRequest>> SearchWarrantyRequestsAsync(int storeId = 0, int orderId = 0, int customerId = 0,
             DateTime? createdFromUtc = null, DateTime? createdToUtc = null, int pageIndex = 0, int pageSize = int.MaxValue);
     }

@@ -53,7 +53,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Services
             if (createdFromUtc.HasValue)
                 query = query.Where(w => createdFromUtc.Value <= w.PurchasedOnUtc);
             if (createdToUtc.HasValue)
-                query = query.Where(w => createdToUtc.Value >= w.PurchasedOnUtc);
+                query = query.Where(w => createdToUtc.Value > w.PurchasedOnUtc);
 
             return await query.OrderByDescending(w => w.Id).ToPagedListAsync(pageIndex, pageSize);
         }
