@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Domain;
+using MelveVo.Plugin.Misc.WarrantyRegistration.Factories.Areas.Admin.Models;
 using MelveVo.Plugin.Misc.WarrantyRegistration.Logger;
+using Microsoft.Extensions.DependencyInjection;
 using static MelveVo.Plugin.Misc.WarrantyRegistration.Tests.TestHost;
 
 namespace MelveVo.Plugin.Misc.WarrantyRegistration.Tests;
@@ -48,6 +50,7 @@ public class AdminTests
         Assert.Equal((Admin + $"Edit/{request.Id}", "second"), (continued.Location(), (await GetAsync(request.Id)).AdminComment));
 
         Assert.Equal(Admin + "List", (await admin.GetAsync(Admin + "Edit/99999")).Location());
+        Assert.Equal(0, (await InScopeAsync(services => services.GetRequiredService<IOrderModelFactory>().PrepareWarrantyRequestModelAsync(null, null, false))).Id);
     }
 
     [Fact]

@@ -166,6 +166,9 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Factories.Areas.Admin.Models
                 
             }
 
+            if (warrantyRequest == null)
+                return model;
+
             //get store
             var store = await _storeService.GetStoreByIdAsync(warrantyRequest.StoreId);
             model.StoreName = store != null ? store.Name : "Unknown";
