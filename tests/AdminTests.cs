@@ -50,7 +50,7 @@ public class AdminTests
         Assert.Equal((Admin + $"Edit/{request.Id}", "second"), (continued.Location(), (await GetAsync(request.Id)).AdminComment));
 
         Assert.Equal(Admin + "List", (await admin.GetAsync(Admin + "Edit/99999")).Location());
-        Assert.Equal(0, (await InScopeAsync(services => services.GetRequiredService<IOrderModelFactory>().PrepareWarrantyRequestModelAsync(null, null, false))).Id);
+        Assert.Equal(0, (await InScopeAsync(services => services.GetRequiredService<IWarrantyRequestAdminModelFactory>().PrepareWarrantyRequestModelAsync(null, null, false))).Id);
     }
 
     [Fact]

@@ -25,7 +25,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Infrastructure
         {
             services.AddTransient<IValidator<WarrantyModel>, WarrantyRegistrationValidator>();
             services.AddScoped<IWarrantyRequestService, WarrantyRequestService>();
-            services.AddScoped<IOrderModelFactory, WarrantyRequestAdminModelFactory>();
+            services.AddScoped<IWarrantyRequestAdminModelFactory, WarrantyRequestAdminModelFactory>();
             services.AddScoped<IWarrantyRegistrationModelFactory, WarrantyRegistrationModelFactory>();
         }
 

@@ -27,7 +27,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
 
         #region Services
 
-        private readonly IOrderModelFactory _warrantyRequestAdminModelFactory; 
+        private readonly IWarrantyRequestAdminModelFactory _warrantyRequestAdminModelFactory; 
         private readonly IWarrantyRequestService _warrantyRequestService; 
         private readonly IProductService _productService; 
         private readonly ILocalizationService _localizationService;
@@ -51,7 +51,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Areas.Admin.Controllers
         #region Ctor
 
         public WarrantyRegistrationAdminController
-        (IOrderModelFactory warrantyRequestAdminModelFactory, 
+        (IWarrantyRequestAdminModelFactory warrantyRequestAdminModelFactory, 
             IWarrantyRequestService warrantyRequestService, 
             IProductService productService, 
             ILocalizationService localizationService, 

@@ -30,7 +30,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Factories.Areas.Admin.Models
     /// <summary>
     /// Represents the warranty request model factory implementation
     /// </summary>
-    public class WarrantyRequestAdminModelFactory : IOrderModelFactory
+    public class WarrantyRequestAdminModelFactory : IWarrantyRequestAdminModelFactory
     {
         #region Fields
 

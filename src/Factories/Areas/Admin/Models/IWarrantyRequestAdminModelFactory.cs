@@ -7,7 +7,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Factories.Areas.Admin.Models
     /// <summary>
     /// Represents the warranty request model factory of the admin area
     /// </summary>
-    public interface IOrderModelFactory
+    public interface IWarrantyRequestAdminModelFactory
     {
         Task<WarrantyRequestSearchModel> PrepareWarrantyRequestSearchModelAsync(WarrantyRequestSearchModel searchModel);
 
