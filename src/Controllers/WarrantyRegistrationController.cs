@@ -86,8 +86,8 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
       }
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyModelAsync(null);
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("Register.cshtml");
-      return View(thmsPath, model);
+      var themesPath = await ResolveViewPathHelper.GetThemesPathAsync("Register.cshtml");
+      return View(themesPath, model);
     }
 
     [HttpPost, ActionName("Register")]
@@ -178,15 +178,14 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
 
 
         // Newsletter signup
-        var newsletter = this._newsLetterSubscriptionService;
-        var allExsistingActiveSubscriptions = await newsletter.GetNewsLetterSubscriptionByEmailAndStoreIdAsync(address.Email, (await _storeContext.GetCurrentStoreAsync()).Id);
+        var existingSubscription = await _newsLetterSubscriptionService.GetNewsLetterSubscriptionByEmailAndStoreIdAsync(address.Email, (await _storeContext.GetCurrentStoreAsync()).Id);
         NewsLetterSubscription subscription = null;
-        if (allExsistingActiveSubscriptions != null)
+        if (existingSubscription != null)
         {
-          if(model.Newsletter == true)
+          if(model.Newsletter)
           {
-            allExsistingActiveSubscriptions.Active = true;
-            await _newsLetterSubscriptionService.UpdateNewsLetterSubscriptionAsync(allExsistingActiveSubscriptions, true);
+            existingSubscription.Active = true;
+            await _newsLetterSubscriptionService.UpdateNewsLetterSubscriptionAsync(existingSubscription, true);
             
             if (_gdprSettings.GdprEnabled && _gdprSettings.LogNewsletterConsent)
             {
@@ -196,7 +195,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
         }
         else
         {
-          if (model.Newsletter == true)
+          if (model.Newsletter)
           {
             subscription = new NewsLetterSubscription
             {
@@ -216,8 +215,8 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
           }
         }
 
-        var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("RegisterSucessful.cshtml");
-        return View(thmsPath);
+        var themesPath = await ResolveViewPathHelper.GetThemesPathAsync("RegisterSucessful.cshtml");
+        return View(themesPath);
       }
       else
       {
@@ -246,8 +245,8 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
         return Challenge();
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyListModelAsync();
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("CustomerWarranties.cshtml");
-      return View(thmsPath, model);
+      var themesPath = await ResolveViewPathHelper.GetThemesPathAsync("CustomerWarranties.cshtml");
+      return View(themesPath, model);
     }
 
     // Individual warranty details
@@ -259,8 +258,8 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Controllers
         return Challenge();
 
       var model = await _warrantyRegistrationModelFactory.PrepareWarrantyDetailsAsync(warrantyRequest);
-      var thmsPath = await ResolveViewPathHelper.GetThemesPathAsync("WarrantyDetails.cshtml");
-      return View(thmsPath, model);
+      var themesPath = await ResolveViewPathHelper.GetThemesPathAsync("WarrantyDetails.cshtml");
+      return View(themesPath, model);
     }
   }
 }
