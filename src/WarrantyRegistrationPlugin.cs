@@ -58,7 +58,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
         /// <returns>Widget zones</returns>
         public Task<IList<string>> GetWidgetZonesAsync()
         {
-            var _widgetZones = new List<string>
+            var widgetZones = new List<string>
             {
                 AdminWidgetZones.OrderDetailsBlock,
                 AdminWidgetZones.CustomerDetailsBlock
@@ -67,18 +67,18 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
             {
                 if (_warrantyRegistrationSettings.IncludeInTopMenu)
                 {
-                    _widgetZones.Add(PublicWidgetZones.HeaderMenuAfter);
-                    _widgetZones.Add(PublicWidgetZones.MobHeaderMenuAfter);
+                    widgetZones.Add(PublicWidgetZones.HeaderMenuAfter);
+                    widgetZones.Add(PublicWidgetZones.MobHeaderMenuAfter);
                 }
                 if (_warrantyRegistrationSettings.IncludeInFooterColumn1 || _warrantyRegistrationSettings.IncludeInFooterColumn2 || _warrantyRegistrationSettings.IncludeInFooterColumn3)
                 {
-                    _widgetZones.Add(PublicWidgetZones.ContentAfter);
+                    widgetZones.Add(PublicWidgetZones.ContentAfter);
                 }
-                _widgetZones.Add(PublicWidgetZones.AccountNavigationAfter);
+                widgetZones.Add(PublicWidgetZones.AccountNavigationAfter);
             }
 
 
-            return Task.FromResult<IList<string>>(_widgetZones);
+            return Task.FromResult<IList<string>>(widgetZones);
         }
 
         //return the view component that is responsible for the widget
@@ -113,7 +113,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
                 Enabled = true,
                 SerialNumber = "",
                 showDebugInfo = false,
-                Version = 101
+                Version = PluginLog.ReleaseVersion
             };
             var settingService = EngineContext.Current.Resolve<ISettingService>();
             await settingService.SaveSettingAsync(settings);
@@ -150,10 +150,10 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
         {
             var settingService = EngineContext.Current.Resolve<ISettingService>();
             var pluginSettings= EngineContext.Current.Resolve<WarrantyRegistrationSettings>();
-            if (pluginSettings.Version < 101)
+            if (pluginSettings.Version < PluginLog.ReleaseVersion)
             {
                 await InstallLocaleResources.UpdateAsync();
-                pluginSettings.Version = 101;
+                pluginSettings.Version = PluginLog.ReleaseVersion;
                 await settingService.SaveSettingAsync(pluginSettings);
             }
         }
