@@ -33,21 +33,21 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Helpers
             return await cacheManager.GetAsync(cacheKey,
             () =>
             {
-                var _nopFileProvider = EngineContext.Current.Resolve<INopFileProvider>();
+                var nopFileProvider = EngineContext.Current.Resolve<INopFileProvider>();
                 //first check the theme directory of the file
                 var filePath = $"{PluginLog.Folder}/Themes/{currentThemeName}/Views/{file}";
 
-                if (!_nopFileProvider.FileExists(_nopFileProvider.MapPath(filePath)))
+                if (!nopFileProvider.FileExists(nopFileProvider.MapPath(filePath)))
                 {
                     //otherwise, check the non theme directory of the file
                     filePath = $"{PluginLog.Folder}/Views/{file}";
 
-                    if (!_nopFileProvider.FileExists(_nopFileProvider.MapPath(filePath)))
+                    if (!nopFileProvider.FileExists(nopFileProvider.MapPath(filePath)))
                     {
                         // otherwise check the plugin theme directory of the file
                         filePath = $"{PluginLog.Folder}/Themes/{currentThemeName}/Views/{file}";
 
-                        if (!_nopFileProvider.FileExists(_nopFileProvider.MapPath(filePath)))
+                        if (!nopFileProvider.FileExists(nopFileProvider.MapPath(filePath)))
                         {
                             filePath = $"{PluginLog.Folder}/Views/{file}";
                         }
@@ -75,12 +75,12 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Helpers
             return await cacheManager.GetAsync(cacheKey,
             () =>
             {
-                var _nopFileProvider = EngineContext.Current.Resolve<INopFileProvider>();
+                var nopFileProvider = EngineContext.Current.Resolve<INopFileProvider>();
 
                 //first check the theme directory of the file
                 var filePath = $"{PluginLog.Folder}/Themes/{currentThemeName}/Styles/{file}";
 
-                if (!_nopFileProvider.FileExists(_nopFileProvider.MapPath(filePath)))
+                if (!nopFileProvider.FileExists(nopFileProvider.MapPath(filePath)))
                 {
                     //otherwise, check the non theme directory of the file
                     filePath = $"{PluginLog.Folder}/Styles/{file}";

@@ -68,7 +68,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Infrastructure
 
             pluginMenuItem.ChildNodes.Add(configNode);
 
-            var announcementsNode = new AdminMenuItem
+            var warrantyRequestsNode = new AdminMenuItem
             {
                 Title = await _localizationService.GetResourceAsync("Admin.Warranty.Requests"),
                 Url = "Admin/WarrantyRegistrationAdmin/List",
@@ -77,7 +77,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Infrastructure
                 IconClass = "fa-solid fa-cog"
             };
 
-            pluginMenuItem.ChildNodes.Add(announcementsNode);
+            pluginMenuItem.ChildNodes.Add(warrantyRequestsNode);
         }
     }
 }

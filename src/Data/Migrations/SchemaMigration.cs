@@ -29,7 +29,7 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Data.Migrations
         public override void Up()
         {
             //delete existing table
-            DbUp();
+            DeleteTableIfExists();
 
             //create table
             _ = Create.TableFor<WarrantyRequest>();
@@ -41,10 +41,10 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration.Data.Migrations
         public override void Down()
         {
             //delete schema
-            DbUp();
+            DeleteTableIfExists();
         }
 
-        private void DbUp()
+        private void DeleteTableIfExists()
         {
             if (Schema.Table(WarrantyRegistrationDefaults.TableName).Column(nameof(BaseEntity.Id)).Exists())
             {
