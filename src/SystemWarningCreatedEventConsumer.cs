@@ -9,16 +9,16 @@ namespace MelveVo.Plugin.Misc.WarrantyRegistration
     {
         public async Task HandleEventAsync(SystemWarningCreatedEvent eventMessage)
         {
-            TestDataPlugin encryption = new();
+            TestDataPlugin testDataPlugin = new();
 
-            string param = await encryption.GetMessageAboutLicenceAsync();
-            if (string.IsNullOrEmpty(param))
+            string message = await testDataPlugin.GetMessageAboutLicenceAsync();
+            if (string.IsNullOrEmpty(message))
                 return;
 
             eventMessage.SystemWarnings.Add(new SystemWarningModel
             {
                 Level = SystemWarningLevel.CopyrightRemovalKey,
-                Text = $"{PluginLog.SystemName} {param}",
+                Text = $"{PluginLog.SystemName} {message}",
                 DontEncode = true
             });
         }
