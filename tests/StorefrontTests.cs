@@ -44,11 +44,11 @@ public class StorefrontTests
     public async Task Valid_registration_is_stored_with_product_and_order_and_subscribes_the_newsletter()
     {
         var john = await ClientAsync("john@example.com");
-        var page = await john.PostPageAsync(Register, RegistrationForm(("PlaceOfPurchased", "S2 shop"), ("Newsletter", "true")));
+        var page = await john.PostPageAsync(Register, RegistrationForm(("PlaceOfPurchased", "Newsletter shop"), ("Newsletter", "true")));
         Assert.Contains("Thank you, your warranty has been registered.", page);
 
         var (request, subscription, consents) = await InScopeAsync(async services => (
-            (await services.GetRequiredService<IWarrantyRequestService>().SearchWarrantyRequestsAsync(customerId: 2)).First(r => r.PlaceOfPurchased == "S2 shop"),
+            (await services.GetRequiredService<IWarrantyRequestService>().SearchWarrantyRequestsAsync(customerId: 2)).First(r => r.PlaceOfPurchased == "Newsletter shop"),
             await services.GetRequiredService<INewsLetterSubscriptionService>().GetNewsLetterSubscriptionByEmailAndStoreIdAsync("john@example.com", 1),
             services.GetRequiredService<MemoryDataStore>().Table<GdprLog>().Count(l => l.CustomerId == 2)));
         Assert.Equal((1, 1, 1, "BP-100"), (request.StoreId, request.ProductId, request.OrderId, request.ProductSku));
@@ -85,26 +85,26 @@ public class StorefrontTests
     {
         Assert.StartsWith("http://127.0.0.1/login", (await (await ClientAsync()).GetAsync("/warrantyregistration/list")).Location());
 
-        await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 2, PlaceOfPurchased = "S3 John shop", Year = "2018", Make = "Audi", ModelVehicle = "A4", VIN = "VIN123", PurchasedOnUtc = DateTime.UtcNow });
-        await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 3, PlaceOfPurchased = "S3 Jane shop", PurchasedOnUtc = DateTime.UtcNow });
-        await InsertAsync(new WarrantyRequest { StoreId = 2, CustomerId = 2, PlaceOfPurchased = "S3 second store", PurchasedOnUtc = DateTime.UtcNow });
+        await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 2, PlaceOfPurchased = "John shop", Year = "2018", Make = "Audi", ModelVehicle = "A4", VIN = "VIN123", PurchasedOnUtc = DateTime.UtcNow });
+        await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 3, PlaceOfPurchased = "Jane shop", PurchasedOnUtc = DateTime.UtcNow });
+        await InsertAsync(new WarrantyRequest { StoreId = 2, CustomerId = 2, PlaceOfPurchased = "Second store shop", PurchasedOnUtc = DateTime.UtcNow });
 
         var page = await (await ClientAsync("john@example.com")).GetStringAsync("/warrantyregistration/list");
-        Assert.Contains("S3 John shop", page);
+        Assert.Contains("John shop", page);
         Assert.Contains("2018 Audi A4 VIN123", page);
-        Assert.DoesNotContain("S3 Jane shop", page);
-        Assert.DoesNotContain("S3 second store", page);
+        Assert.DoesNotContain("Jane shop", page);
+        Assert.DoesNotContain("Second store shop", page);
     }
 
     [Fact]
     public async Task Warranty_details_are_shown_to_the_owner_only()
     {
-        var request = await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 2, ProductId = 2, ProductSku = "BD-200", PlaceOfPurchased = "S4 shop", PurchasedOnUtc = DateTime.UtcNow });
+        var request = await InsertAsync(new WarrantyRequest { StoreId = 1, CustomerId = 2, ProductId = 2, ProductSku = "BD-200", PlaceOfPurchased = "Details shop", PurchasedOnUtc = DateTime.UtcNow });
         var url = $"/warrantyregistration/details/{request.Id}";
 
         var page = await (await ClientAsync("john@example.com")).GetStringAsync(url);
         Assert.Contains("<a href=\"/product/brake-disc\">Brake disc</a>", page);
-        Assert.Contains("S4 shop", page);
+        Assert.Contains("Details shop", page);
         Assert.StartsWith("http://127.0.0.1/login", (await (await ClientAsync("jane@example.com")).GetAsync(url)).Location());
     }
 
